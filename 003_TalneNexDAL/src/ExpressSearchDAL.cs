@@ -46,13 +46,14 @@ namespace TalneNex.DAL
                 while (reader.Read())
                 {
                     ExpressSearch es = new ExpressSearch();
-                    // int.Parse throws on a null or non-numeric kuaidi_id or is_catch, which ends
-                    // the loop and returns only the rows already added.
+                    // int.Parse throws on a null or non-numeric kuaidi_id, which ends the loop and
+                    // returns only the rows already added. is_catch is a bit column read back as a
+                    // Boolean, which Convert.ToInt32 turns into 1 or 0.
                     es.KuaiDiID = int.Parse(reader["kuaidi_id"].ToString());
                     es.StatusID = reader["status_id"].ToString();
                     es.ScreenName = reader["screen_name"].ToString();
                     es.ExpressContent = reader["express_content"].ToString();
-                    es.IsCatch = int.Parse(reader["is_catch"].ToString());
+                    es.IsCatch = Convert.ToInt32(reader["is_catch"]);
                     // add_date is kept as the raw text SQLite stored, not parsed into a date.
                     es.AddDate = reader["add_date"].ToString();
 
@@ -98,7 +99,7 @@ namespace TalneNex.DAL
                     es.StatusID = reader["status_id"].ToString();
                     es.ScreenName = reader["screen_name"].ToString();
                     es.ExpressContent = reader["express_content"].ToString();
-                    es.IsCatch = int.Parse(reader["is_catch"].ToString());
+                    es.IsCatch = Convert.ToInt32(reader["is_catch"]);
                     es.AddDate = reader["add_date"].ToString();
                     
 

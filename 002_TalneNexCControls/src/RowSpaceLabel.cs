@@ -6,7 +6,7 @@ namespace TalneNex.CControls
 {
     public class RowSpaceLabel : Label
     {
-        private int _lineDistance = 0;
+        private int _lineDistance = 5;
 
 
         //添加设计器变量.
@@ -85,9 +85,6 @@ namespace TalneNex.CControls
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-            // Every paint overwrites LineDistance with 5, so a value set from outside never
-            // reaches the drawing.
-            this.LineDistance = 5;
             Graphics graphics = e.Graphics;
             string allstr = this.Text;
             System.Drawing.Font strFont = this.Font;

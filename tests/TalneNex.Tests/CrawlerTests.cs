@@ -74,15 +74,17 @@ namespace TalneNex.Tests
         }
 
         [Fact]
-        public void TaobaoJuStoresTilesWithTheirDownloadedPictures()
+        public void TaobaoJuStoresTilesWithTheirDownloadedPicturesOnly()
         {
             string list = "<div id=\"deals\">";
-            for (int i = 1; i <= 2; i++)
+            for (int i = 1; i <= 3; i++)
             {
                 list += "<div class=\"inner-box\"><h3><a title=\"聚划算商品" + i + "\" href=\"" + server.Root + "/deal/" + i + "\">商品</a></h3>"
                     + "<div class=\"pic\"><a href=\"" + server.Root + "/deal/" + i + "\"><img data-ks-lazyload=\"" + server.Root + "/img/" + i + ".jpg\" /></a></div><div class=\"buy-mask\"></div>";
-                server.Add("/img/" + i + ".jpg", new byte[] { 1, 2, 3 });
             }
+            // The third tile's picture is not served.
+            server.Add("/img/1.jpg", new byte[] { 1, 2, 3 });
+            server.Add("/img/2.jpg", new byte[] { 1, 2, 3 });
             server.Add("/list.html", list + "</div><!--end-->", "gbk");
 
             new TaobaoJu().AccordingURLGetNewsList(server.Root + "/list.html", "<div id=\"deals\">", "<!--end-->", rb, "1", "2", "聚划算");
@@ -93,12 +95,15 @@ namespace TalneNex.Tests
             Assert.Equal("淘宝网聚划算", news[1].SiteType);
             news.ForEach(n => AssertPictureSaved(n.PicURL));
             Assert.Contains("状态：抓取成功", rb.Text);
+            Assert.Contains("状态：内容匹配失败", rb.Text);
         }
 
         [Fact]
-        public void ShhbmStoresTitleAndBodyJoinedWithAComma()
+        public void ShhbmStoresTitleAndBodyJoinedWithACommaButNotATitleAlone()
         {
-            server.Add("/list.html", "<ul><span>1</span><a href='" + server.Root + "/s1.html'>a</a><span>2</span><a href='" + server.Root + "/s2.html'>b</a></ul>", "gb2312");
+            server.Add("/list.html", "<ul><span>1</span><a href='" + server.Root + "/s1.html'>a</a><span>2</span><a href='" + server.Root + "/s2.html'>b</a>"
+                + "<span>3</span><a href='" + server.Root + "/s3.html'>c</a></ul>", "gb2312");
+            server.Add("/s3.html", "<div class=\"title\">没有正文</div><div class=\"subtit\">副标题</div>", "gb2312");
             for (int i = 1; i <= 2; i++)
             {
                 server.Add("/s" + i + ".html", "<div class=\"title\">打折标题" + i + "</div><div class=\"subtit\">副标题</div><div class=\"con\"><div class=\"jj2 STYLE1\"><b>全场 五折</b></div>"
@@ -112,6 +117,7 @@ namespace TalneNex.Tests
             Assert.Equal(server.Root + "/s2.html", news[1].LinkURL);
             Assert.Equal("上海打折网", news[1].SiteType);
             Assert.Contains("状态：抓取成功", rb.Text);
+            Assert.Contains("状态：内容匹配失败", rb.Text);
         }
 
         [Fact]

@@ -189,11 +189,11 @@ namespace TalneNex.Spider.Customer
                     }
                     catch (Exception ex)
                     {
-                        // After this failure the database step below still runs, and its result
-                        // replaces code 2.
+                        // A tile whose deal URL or picture cannot be had is not stored; it returns 2.
                         nFlag = 2;
                         string strErrDescription = "打折信息内容匹配失败：对应频道名称：" + strChannelName + " 主分类ID：" + strMallID + "，子分类ID：" + strCityID + "\r\n" + ex.Message;
                         Log.SaveErrorLog(strErrDescription);
+                        return nFlag;
                     }
                     //更新到数据库
                     try

@@ -191,10 +191,10 @@ namespace TalneNex.Spider.Customer
                     }
                     catch (System.Exception err)
                     {
-                        // The body stays empty; the storing step below still runs and sets the
-                        // final code.
+                        // Nothing is stored for a page whose body cannot be matched; it returns 2.
                         iResult = 2;
                         Log.SaveErrorLog("内容匹配失败：对应频道名称：" + strChannelName + " 主分类ID：" + strMallID + "，子分类ID：" + strCityID + "\r\n" + err.Message);
+                        return iResult;
                     }
 
                     // The title is wrapped in 【】 and the body is appended directly. This one

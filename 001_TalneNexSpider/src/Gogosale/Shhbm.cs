@@ -190,12 +190,12 @@ namespace TalneNex.Spider.Gogosale
                     }
                     catch (Exception ex)
                     {
-                        // Even after this failure, the record is still checked and stored below
-                        // with the title and an empty body. The database step then sets the final
-                        // code.
+                        // Nothing is stored for a page whose body cannot be matched, so it returns
+                        // 2 and the link is read again on the next run.
                         nFlag = 2;
                         string strErrDescription = "打折信息内容匹配失败：对应频道名称：" + strChannelName + " 主分类ID：" + strMallID + "，子分类ID：" + strCityID + "\r\n" + ex.Message;
                         Log.SaveErrorLog(strErrDescription);
+                        return nFlag;
                     }
 
                     //组合 标题和内容

@@ -25,12 +25,12 @@ namespace TalneNex.DAL
             string strSql = "select * from CatchList";
             try
             {
-                SQLiteConnection sqlCon = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection sqlCon = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 // The password must be set before Open, or the encrypted file cannot be read.
                 sqlCon.SetPassword(CommonHelper.SQLITEPASSWORD);
                 sqlCon.Open();
                 SQLiteCommand sqlCom = new SQLiteCommand(strSql, sqlCon);
-                SQLiteDataReader sqlReader = sqlCom.ExecuteReader();
+                using SQLiteDataReader sqlReader = sqlCom.ExecuteReader();
                 while (sqlReader.Read())
                 {
                     TalneNex.Model.CatchList model = new TalneNex.Model.CatchList();
@@ -64,13 +64,13 @@ namespace TalneNex.DAL
             List<TalneNex.Model.CatchList> listInfo = new List<TalneNex.Model.CatchList>();
             try
             {
-                SQLiteConnection sqlCon = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection sqlCon = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 sqlCon.SetPassword(CommonHelper.SQLITEPASSWORD);
                 sqlCon.Open();
                 // The caller supplies the whole statement, which must return catch_id,
                 // catch_webname, catch_channelname and catch_url.
                 SQLiteCommand sqlCom = new SQLiteCommand(strSql, sqlCon);
-                SQLiteDataReader sqlReader = sqlCom.ExecuteReader();
+                using SQLiteDataReader sqlReader = sqlCom.ExecuteReader();
                 while (sqlReader.Read())
                 {
                     TalneNex.Model.CatchList model = new TalneNex.Model.CatchList();
@@ -175,11 +175,11 @@ namespace TalneNex.DAL
                 // Columns are not generated, so the grid's own columns need DataPropertyName
                 // values that match the table, including ViewCatch.
                 dgv.AutoGenerateColumns = false;
-                SQLiteConnection sqlCon = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection sqlCon = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 sqlCon.SetPassword(CommonHelper.SQLITEPASSWORD);
                 sqlCon.Open();
                 SQLiteCommand sqlCom = new SQLiteCommand(strSql, sqlCon);
-                SQLiteDataAdapter sqlAdapter = new SQLiteDataAdapter(sqlCom);
+                using SQLiteDataAdapter sqlAdapter = new SQLiteDataAdapter(sqlCom);
                 DataSet ds = new DataSet();
                 sqlAdapter.Fill(ds, "CatchList");
                 //创建参照于原来的列的新列

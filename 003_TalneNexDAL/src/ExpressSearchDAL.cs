@@ -33,7 +33,7 @@ namespace TalneNex.DAL
             {
                 //打开数据库
               
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 // The password must be set before Open for the encrypted database to be readable;
                 // every method here repeats this pair in the same order.
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
@@ -41,7 +41,7 @@ namespace TalneNex.DAL
 
 
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader reader = cmd.ExecuteReader();
+                using SQLiteDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -85,12 +85,12 @@ namespace TalneNex.DAL
             try
             {
                
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader reader = cmd.ExecuteReader();
+                using SQLiteDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -135,7 +135,7 @@ namespace TalneNex.DAL
 
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
@@ -220,12 +220,12 @@ namespace TalneNex.DAL
                 dgv.AutoGenerateColumns = false;
 
                 
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataAdapter sda = new SQLiteDataAdapter(cmd);
+                using SQLiteDataAdapter sda = new SQLiteDataAdapter(cmd);
 
                 DataSet ds = new DataSet();
                 sda.Fill(ds, "ExpressSearch");
@@ -277,14 +277,14 @@ namespace TalneNex.DAL
             try
             {
                
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
                 // Sorting descending with limit 1 reads just the largest ID.
                 string strSql = "select kuaidi_id from ExpressSearch order by kuaidi_id desc limit 1";
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader reader = cmd.ExecuteReader();
+                using SQLiteDataReader reader = cmd.ExecuteReader();
                 
                 if (reader.Read())
                 {
@@ -324,7 +324,7 @@ namespace TalneNex.DAL
             try
             {
                
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
@@ -332,7 +332,7 @@ namespace TalneNex.DAL
                 string strSql = "select kuaidi_id from ExpressSearch where status_id=@status_id";
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
                 cmd.Parameters.AddWithValue("@status_id", strStatusID);
-                SQLiteDataReader reader = cmd.ExecuteReader();
+                using SQLiteDataReader reader = cmd.ExecuteReader();
 
                 // Any one matching row is enough; duplicates of the same status_id give the same
                 // answer.

@@ -37,13 +37,13 @@ namespace TalneNex.DAL
             {
                 //打开数据库
                
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
 
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader reader = cmd.ExecuteReader();
+                using SQLiteDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -84,12 +84,12 @@ namespace TalneNex.DAL
             try
             {
                
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader reader = cmd.ExecuteReader();
+                using SQLiteDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -134,7 +134,7 @@ namespace TalneNex.DAL
 
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
@@ -193,7 +193,7 @@ namespace TalneNex.DAL
 
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
@@ -274,12 +274,12 @@ namespace TalneNex.DAL
                 dgv.AutoGenerateColumns = false;
 
                
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataAdapter sda = new SQLiteDataAdapter(cmd);
+                using SQLiteDataAdapter sda = new SQLiteDataAdapter(cmd);
 
                 DataSet ds = new DataSet();
                 sda.Fill(ds, "History");
@@ -319,13 +319,13 @@ namespace TalneNex.DAL
             try
             {
                
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
                 string strSql = "select history_id from History order by history_id desc limit 1";
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader reader = cmd.ExecuteReader();
+                using SQLiteDataReader reader = cmd.ExecuteReader();
                 
                 if (reader.Read())
                 {
@@ -363,7 +363,7 @@ namespace TalneNex.DAL
             {
                 //打开数据库
                 
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
@@ -373,7 +373,7 @@ namespace TalneNex.DAL
                 string strSql = "select history_id from History where history_id=@history_id";
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
                 cmd.Parameters.AddWithValue("@history_id", strURL ?? "");
-                SQLiteDataReader reader = cmd.ExecuteReader();
+                using SQLiteDataReader reader = cmd.ExecuteReader();
 
                 if (reader.Read())
                 {
@@ -411,7 +411,7 @@ namespace TalneNex.DAL
                 chart.Series["Series1"].Points.Clear();
 
                 
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
@@ -420,7 +420,7 @@ namespace TalneNex.DAL
                 // order follows what SQLite returns for the GROUP BY.
                 string strSql = "SELECT strftime('%Y-%m-%d', post_time) AS gdate, COUNT(history_id) AS cnum FROM History GROUP BY strftime('%Y-%m-%d', post_time)";
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader reader = cmd.ExecuteReader();
+                using SQLiteDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -498,7 +498,7 @@ namespace TalneNex.DAL
             try
             {
                 
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
@@ -507,7 +507,7 @@ namespace TalneNex.DAL
 
                 string strSql = "SELECT strftime('%Y-%m-%d', post_time) AS gdate, COUNT(history_id) AS cnum FROM History GROUP BY strftime('%Y-%m-%d', post_time)";
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader reader = cmd.ExecuteReader();
+                using SQLiteDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -546,14 +546,14 @@ namespace TalneNex.DAL
             try
             {
                
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
 
                 // Same per-day grouping as the chart, so the file and the chart show the same
                 // counts.
                 string strSql = "SELECT strftime('%Y-%m-%d', post_time) AS gdate, COUNT(history_id) AS cnum FROM History GROUP BY strftime('%Y-%m-%d', post_time)";
-                SQLiteDataAdapter sda = new SQLiteDataAdapter(strSql, conn);
+                using SQLiteDataAdapter sda = new SQLiteDataAdapter(strSql, conn);
 
                 DataSet ds = new DataSet();
                 sda.Fill(ds, "History");
@@ -566,7 +566,7 @@ namespace TalneNex.DAL
                 // separator.
                 string strFilePath = strPath + strFileName;
                 // FileMode.Create overwrites an existing file of the same name.
-                FileStream objFileStream = new FileStream(strFilePath, FileMode.Create, FileAccess.Write);
+                using FileStream objFileStream = new FileStream(strFilePath, FileMode.Create, FileAccess.Write);
                 // Written as GB2312 comma-separated text with an xls name, so the Chinese header
                 // shows correctly when the file is opened as a spreadsheet on a Chinese-locale
                 // system.
@@ -593,7 +593,7 @@ namespace TalneNex.DAL
                 HttpContext.Current.Response.ContentType = "application/ms-excel";
                 HttpContext.Current.Response.WriteFile(strFilePath);
                 // Response.End stops the request by throwing, so the disposal lines after it are
-                // not reached on that path.
+                // not reached on that path; the using declarations release the file and connection.
                 HttpContext.Current.Response.End();
 
 

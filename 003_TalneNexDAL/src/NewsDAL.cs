@@ -32,11 +32,11 @@ namespace TalneNex.DAL
 
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader dr = cmd.ExecuteReader();
+                using SQLiteDataReader dr = cmd.ExecuteReader();
                 while (dr.Read())
                 {
                     News ns = new News();
@@ -80,12 +80,12 @@ namespace TalneNex.DAL
 
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
                 // strSql is run exactly as given, so the caller builds the whole statement.
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader dr = cmd.ExecuteReader();
+                using SQLiteDataReader dr = cmd.ExecuteReader();
                 while (dr.Read())
                 {
                     News ns = new News();
@@ -146,7 +146,7 @@ namespace TalneNex.DAL
 
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
@@ -208,7 +208,7 @@ namespace TalneNex.DAL
 
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
@@ -294,13 +294,13 @@ namespace TalneNex.DAL
                 // Columns are not generated, so the grid's columns must already be bound by
                 // DataPropertyName to the fields below, including the added View* columns.
                 dgv.AutoGenerateColumns = false;
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
                 // strSql must return post_time, set_time and is_post. A missing column throws
                 // inside the loop, and the grid keeps its previous data source.
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataAdapter sda = new SQLiteDataAdapter(cmd);
+                using SQLiteDataAdapter sda = new SQLiteDataAdapter(cmd);
                 DataSet ds = new DataSet();
                 sda.Fill(ds, "News");
                 // Display-only text columns are added after Fill, so they exist only in this
@@ -356,14 +356,14 @@ namespace TalneNex.DAL
             int iNum = 0;
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
                 // Takes the highest id, not a row count. Gaps left by deletes are never reused.
                 // For ids 1, 2 and 7 the next id is 8.
                 string strSql = "select news_id from News order by news_id desc limit 1";
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader dr = cmd.ExecuteReader();
+                using SQLiteDataReader dr = cmd.ExecuteReader();
                 if (dr.Read())
                 {
                     iNum = int.Parse(dr["news_id"].ToString()) + 1;
@@ -395,7 +395,7 @@ namespace TalneNex.DAL
             bool bRtn = false;
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
                 // A null URL is searched as "", which matches stored rows saved with an empty
@@ -403,7 +403,7 @@ namespace TalneNex.DAL
                 string strSql = "select news_id from News where link_url=@link_url";
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
                 cmd.Parameters.AddWithValue("@link_url", strURL ?? "");
-                SQLiteDataReader dr = cmd.ExecuteReader();
+                using SQLiteDataReader dr = cmd.ExecuteReader();
                 if (dr.Read())
                 {
                     bRtn = true;
@@ -432,7 +432,7 @@ namespace TalneNex.DAL
             bool bRtn = false;
             try
             {
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
                 // This compares url_check, not pic_url, even though the summary speaks of the
@@ -440,7 +440,7 @@ namespace TalneNex.DAL
                 string strSql = "select news_id from News where url_check=@url_check";
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
                 cmd.Parameters.AddWithValue("@url_check", strURL ?? "");
-                SQLiteDataReader dr = cmd.ExecuteReader();
+                using SQLiteDataReader dr = cmd.ExecuteReader();
                 if (dr.Read())
                 {
                     bRtn = true;
@@ -476,7 +476,7 @@ namespace TalneNex.DAL
                 chart.Series["Series2"].Points.Clear();
                 chart.Series["Series3"].Points.Clear();
 
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
                 // One row per local calendar day as 'YYYY-MM-DD', for example '2013-05-04'. Rows
@@ -484,7 +484,7 @@ namespace TalneNex.DAL
                 // as an empty label.
                 string strSql = "SELECT strftime('%Y-%m-%d', post_time) AS gdate, COUNT(news_id) AS cnum FROM News GROUP BY strftime('%Y-%m-%d', post_time)";
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader dr = cmd.ExecuteReader();
+                using SQLiteDataReader dr = cmd.ExecuteReader();
                 while (dr.Read())
                 {
                     string strGDate = dr["gdate"].ToString();
@@ -583,7 +583,7 @@ namespace TalneNex.DAL
             // This method has no try/catch, so database errors propagate to the caller, whose
             // catch logs them.
             int iCount = 0;
-            SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+            using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
             conn.SetPassword(CommonHelper.SQLITEPASSWORD);
             conn.Open();
             // The status is passed as text and cast to INTEGER. A null status becomes "", which
@@ -594,7 +594,7 @@ namespace TalneNex.DAL
             // strDate must be in the same 'YYYY-MM-DD' form that strftime produces, or the count
             // is 0.
             cmd.Parameters.AddWithValue("@post_date", strDate ?? "");
-            SQLiteDataReader dr = cmd.ExecuteReader();
+            using SQLiteDataReader dr = cmd.ExecuteReader();
             if (dr.Read())
             {
                 iCount = int.Parse(dr["cnum"].ToString());
@@ -614,12 +614,12 @@ namespace TalneNex.DAL
             try
             {
                 int pid = 1;
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
                 string strSql = "SELECT strftime('%Y-%m-%d', post_time) AS gdate, COUNT(news_id) AS cnum FROM News GROUP BY strftime('%Y-%m-%d', post_time)";
                 SQLiteCommand cmd = new SQLiteCommand(strSql, conn);
-                SQLiteDataReader dr = cmd.ExecuteReader();
+                using SQLiteDataReader dr = cmd.ExecuteReader();
                 while (dr.Read())
                 {
                     string strGDate = dr["gdate"].ToString();
@@ -655,11 +655,11 @@ namespace TalneNex.DAL
             try
             {
                 int pid = 1;
-                SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
+                using SQLiteConnection conn = new SQLiteConnection(DBSQLiteHelper.ConnectionSQLite());
                 conn.SetPassword(CommonHelper.SQLITEPASSWORD);
                 conn.Open();
                 string strSql = "SELECT strftime('%Y-%m-%d', post_time) AS gdate, COUNT(news_id) AS cnum FROM News GROUP BY strftime('%Y-%m-%d', post_time)";
-                SQLiteDataAdapter sda = new SQLiteDataAdapter(strSql, conn);
+                using SQLiteDataAdapter sda = new SQLiteDataAdapter(strSql, conn);
                 DataSet ds = new DataSet();
                 sda.Fill(ds, "History");
                 DataTable dt = ds.Tables["History"];
@@ -668,7 +668,7 @@ namespace TalneNex.DAL
                 // directory separator.
                 string fileName = strPath + strFileName;
                 // FileMode.Create overwrites an existing file with the same name.
-                FileStream fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write);
+                using FileStream fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write);
                 // Written as GB2312 so the Chinese headers open correctly in tools expecting that
                 // code page. Text outside GB2312 is replaced.
                 StreamWriter streamWriter = new StreamWriter(fileStream, System.Text.Encoding.GetEncoding("gb2312"));

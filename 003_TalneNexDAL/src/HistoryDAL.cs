@@ -589,7 +589,7 @@ namespace TalneNex.DAL
 
 
                 //下载Excel表格
-                HttpContext.Current.Response.AddHeader("Content-Disposition", "attachment; filename=" + HttpContext.Current.Server.UrlEncode(strFilePath));
+                HttpContext.Current.Response.AddHeader("Content-Disposition", "attachment; filename=" + HttpContext.Current.Server.UrlEncode(strFileName));
                 HttpContext.Current.Response.ContentType = "application/ms-excel";
                 HttpContext.Current.Response.WriteFile(strFilePath);
                 // Response.End stops the request by throwing, so the disposal lines after it are

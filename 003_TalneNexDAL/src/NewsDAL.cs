@@ -688,7 +688,7 @@ namespace TalneNex.DAL
                 streamWriter.Close();
 
                 //下载文件
-                HttpContext.Current.Response.AddHeader("Content-Disposition", "attachment; filename=" + HttpContext.Current.Server.UrlEncode(fileName));
+                HttpContext.Current.Response.AddHeader("Content-Disposition", "attachment; filename=" + HttpContext.Current.Server.UrlEncode(strFileName));
                 // These calls need a current HTTP context. Without one they throw, and the
                 // exception is logged by the catch below.
                 HttpContext.Current.Response.ContentType = "application/ms-excel";

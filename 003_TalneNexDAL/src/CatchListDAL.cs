@@ -188,9 +188,9 @@ namespace TalneNex.DAL
                 for (int i = 0; i < ds.Tables["CatchList"].Rows.Count; i++)
                 {
                     DataRow dr = ds.Tables["CatchList"].Rows[i];
-                    // Convert.ToBoolean on the text accepts only "True" or "False" in any case. A
-                    // value such as "1" throws, so the grid is left unbound.
-                    if (System.Convert.ToBoolean(dr["is_catch"].ToString()) == true)
+                    // is_catch is converted as a value, so a Boolean and the integers 0 and 1
+                    // both read as false or true.
+                    if (System.Convert.ToBoolean(dr["is_catch"]) == true)
                     {
                         dr["ViewCatch"] = "采集";
                     }

@@ -236,10 +236,9 @@ namespace TalneNex.DAL
                 for (int i = 0; i < ds.Tables["ExpressSearch"].Rows.Count; i++)
                 {
                     DataRow dr = ds.Tables["ExpressSearch"].Rows[i];
-                    // Convert.ToBoolean accepts only "True"/"False" text, so this relies on what
-                    // the provider yields for is_catch. A value it cannot parse throws, and the
-                    // catch below then leaves the grid unbound.
-                    if (Convert.ToBoolean(dr["is_catch"].ToString()))
+                    // is_catch is converted as a value, so a Boolean and the integers 0 and 1
+                    // that the insert stores both read as false or true.
+                    if (Convert.ToBoolean(dr["is_catch"]))
                     {
                         dr["ViewCatch"] = "是";
                     }

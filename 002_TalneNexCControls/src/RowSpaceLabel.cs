@@ -88,11 +88,11 @@ namespace TalneNex.CControls
             Graphics graphics = e.Graphics;
             string allstr = this.Text;
             System.Drawing.Font strFont = this.Font;
-            System.Drawing.SolidBrush strSolidBrush = new System.Drawing.SolidBrush(this.ForeColor); //文字颜色
+            using System.Drawing.SolidBrush strSolidBrush = new System.Drawing.SolidBrush(this.ForeColor); //文字颜色
             SizeF sizeOfStr = graphics.MeasureString(this.Text, this.Font);
-            // Row count comes from total text width over control width; Convert.ToInt16 rounds to
-            // nearest, e.g. 250/100 = 2.5 rounds to 2, 260/100 gives 3.
-            int rows = Convert.ToInt16(sizeOfStr.Width / this.Width); //最大行数
+            // Row count comes from total text width over control width, rounded to nearest with
+            // halves up, e.g. 250/100 = 2.5 gives 3, 260/100 gives 3.
+            int rows = Convert.ToInt16(Math.Round(sizeOfStr.Width / this.Width, MidpointRounding.AwayFromZero)); //最大行数
             float remainPixs = sizeOfStr.Width % this.Width;
             float lastRowRemain = remainPixs / this.Width;
 
@@ -110,7 +110,7 @@ namespace TalneNex.CControls
 
             this.AutoSize = false;
             float pointXStart = 0;
-            StringFormat format = new StringFormat();
+            using StringFormat format = new StringFormat();
             int curr = 1;
             int count = allstr.Length;
             int i;

@@ -73,13 +73,12 @@ namespace TalneNex.Spider.Brokers
             {
                 //匹配<li></li>
                 Regex rg = new Regex(@"<li class=""v_title""><a href=""(.+?)"" charset=""", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-                Match mc = null;
-                mc = rg.Match(strGetHtmlContent);
+                Match mc = rg.Match(strGetHtmlContent);
                 while (mc.Success)
                 {
                     //获取匹配的第1个分组的值
                     string strLink = mc.Groups[1].ToString().Trim();
-                    PublicValue.SaveMessage(Convert.ToDateTime(DateTime.Now).ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
+                    PublicValue.SaveMessage(DateTime.Now.ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
                     rb.Text = PublicValue.GetMessage();
                     string strStatus = "";
                     //根据新闻链接获取新闻对应的内容，并添加到数据库中
@@ -111,7 +110,7 @@ namespace TalneNex.Spider.Brokers
                         // written, and later links are not visited.
                         break;
                     }
-                    PublicValue.SaveMessage("\r\n" + Convert.ToDateTime(DateTime.Now).ToString("mm:ss") + " 状态：" + strStatus);
+                    PublicValue.SaveMessage("\r\n" + DateTime.Now.ToString("mm:ss") + " 状态：" + strStatus);
                     rb.Text = PublicValue.GetMessage();
                     mc = mc.NextMatch();
                 }

@@ -73,14 +73,13 @@ namespace TalneNex.Spider.Customer
                 // is one tile's markup. strLink therefore holds HTML, and the progress line prints
                 // that markup whole.
                 Regex rg = new Regex(@"<div class=""inner-box"">([\s\S]*?)<div class=""buy-mask""></div>", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-                Match mc = null;
-                mc = rg.Match(strGetHtmlContent);
+                Match mc = rg.Match(strGetHtmlContent);
                 while (mc.Success)
                 {
                     //获取匹配的第1个分组的值
                     string strLink = mc.Groups[1].ToString().Trim();
                    
-                    PublicValue.SaveMessage(Convert.ToDateTime(DateTime.Now).ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
+                    PublicValue.SaveMessage(DateTime.Now.ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
                     rb.Text = PublicValue.GetMessage();
                     string strStatus = "";
                     //根据打折信息链接获取打折信息对应的内容，并添加到数据库中
@@ -109,7 +108,7 @@ namespace TalneNex.Spider.Customer
                     {
                         strStatus = "重复，此数据已抓取过";
                     }
-                    PublicValue.SaveMessage("\r\n" + Convert.ToDateTime(DateTime.Now).ToString("mm:ss") + " 状态：" + strStatus);
+                    PublicValue.SaveMessage("\r\n" + DateTime.Now.ToString("mm:ss") + " 状态：" + strStatus);
                     rb.Text = PublicValue.GetMessage();
                     mc = mc.NextMatch();
                 }

@@ -72,8 +72,7 @@ namespace TalneNex.Spider.Customer
                 // and only anchors placed directly after <li> with href as their only attribute
                 // are picked up.
                 Regex reg = new Regex("<li><a href=\"(.+?)\">", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-                Match m = null;
-                m = reg.Match(strGetHtmlContent);
+                Match m = reg.Match(strGetHtmlContent);
                 string strNewsContent = "";
                 while (m.Success)
                 {
@@ -84,7 +83,7 @@ namespace TalneNex.Spider.Customer
                     // A line per link is stored before the fetch and the RichTextBox is refreshed
                     // from PublicValue.GetMessage, so the link is shown while its page is still
                     // being read.
-                    PublicValue.SaveMessage(Convert.ToDateTime(System.DateTime.Now).ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
+                    PublicValue.SaveMessage(System.DateTime.Now.ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
                     rb.Text = PublicValue.GetMessage();
                     strNewsContent = "";
                     //根据链接获取内容
@@ -119,7 +118,7 @@ namespace TalneNex.Spider.Customer
                     {
                         strNewsContent = "内容超过140字符";
                     }
-                    PublicValue.SaveMessage("\r\n" + Convert.ToDateTime(System.DateTime.Now).ToString("mm:ss") + " 状态：" + strNewsContent);
+                    PublicValue.SaveMessage("\r\n" + System.DateTime.Now.ToString("mm:ss") + " 状态：" + strNewsContent);
                     rb.Text = PublicValue.GetMessage();
 
                     m = m.NextMatch();

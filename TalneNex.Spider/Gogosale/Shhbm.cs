@@ -75,8 +75,7 @@ namespace TalneNex.Spider.Gogosale
                 // without its extension. Because the pattern consumed ".html", it is appended
                 // again below: a captured "abc" becomes "abc.html".
                 Regex rg = new Regex(@"</span><a href='(.+?).html'>", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-                Match mc = null;
-                mc = rg.Match(strGetHtmlContent);
+                Match mc = rg.Match(strGetHtmlContent);
                 while (mc.Success)
                 {
                     //获取匹配的第1个分组的值
@@ -84,7 +83,7 @@ namespace TalneNex.Spider.Gogosale
                     strLink += ".html";
                     // The progress line carries month, day and time, while the status line below
                     // carries only minute and second.
-                    PublicValue.SaveMessage(Convert.ToDateTime(DateTime.Now).ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
+                    PublicValue.SaveMessage(DateTime.Now.ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
                     rb.Text = PublicValue.GetMessage();
                     string strStatus = "";
                     //根据打折信息链接获取打折信息对应的内容，并添加到数据库中
@@ -113,7 +112,7 @@ namespace TalneNex.Spider.Gogosale
                     {
                         strStatus = "重复，此数据已抓取过";
                     }
-                    PublicValue.SaveMessage("\r\n" + Convert.ToDateTime(DateTime.Now).ToString("mm:ss") + " 状态：" + strStatus);
+                    PublicValue.SaveMessage("\r\n" + DateTime.Now.ToString("mm:ss") + " 状态：" + strStatus);
                     rb.Text = PublicValue.GetMessage();
                     // Links are handled one at a time in page order. A failing article only
                     // changes its status code and does not end the loop.

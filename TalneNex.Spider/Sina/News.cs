@@ -70,12 +70,11 @@ namespace TalneNex.Spider.Sina
                 // Only anchors whose href is followed directly by target="_blank" are taken. The
                 // href is used exactly as written, so these links are expected to be absolute.
                 Regex reg = new Regex(@"<a href=""(.+?)"" target=""_blank""", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-                Match m = null;
-                m = reg.Match(strGetHtmlContent);
+                Match m = reg.Match(strGetHtmlContent);
                 while (m.Success)
                 {
                     string strLink = m.Groups[1].ToString().Trim();
-                    PublicValue.SaveMessage(Convert.ToDateTime(System.DateTime.Now).ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
+                    PublicValue.SaveMessage(System.DateTime.Now.ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
                     rb.Text = PublicValue.GetMessage();
                     string strNewsContent = "";
                     //根据链接获取内容
@@ -107,7 +106,7 @@ namespace TalneNex.Spider.Sina
                     }
                     // The status line carries only minutes and seconds, while the link line above
                     // carries the full date and time.
-                    PublicValue.SaveMessage("\r\n" + Convert.ToDateTime(System.DateTime.Now).ToString("mm:ss") + " 状态：" + strNewsContent);
+                    PublicValue.SaveMessage("\r\n" + System.DateTime.Now.ToString("mm:ss") + " 状态：" + strNewsContent);
                     rb.Text = PublicValue.GetMessage();
 
                     m = m.NextMatch();

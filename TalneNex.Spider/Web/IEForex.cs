@@ -68,8 +68,7 @@ namespace TalneNex.Spider.Web
                 // Any anchor followed by a title attribute counts as an article link. The lazy
                 // capture takes the href value up to its closing quote.
                 Regex rg = new Regex(@"<a href=""(.+?)"" title=""", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-                Match mc = null;
-                mc = rg.Match(strGetHtmlContent);
+                Match mc = rg.Match(strGetHtmlContent);
                 while (mc.Success)
                 {
                     //获取匹配的第1个分组的值
@@ -77,7 +76,7 @@ namespace TalneNex.Spider.Web
                     // The captured href is used as a path under the fixed site root, so the root
                     // is prefixed before fetching.
                     strLink = "http://www.ieforex.com" + strLink;
-                    PublicValue.SaveMessage(Convert.ToDateTime(DateTime.Now).ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
+                    PublicValue.SaveMessage(DateTime.Now.ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
                     rb.Text = PublicValue.GetMessage();
                     string strStatus = "";
                     //根据打折信息链接获取打折信息对应的内容，并添加到数据库中
@@ -106,7 +105,7 @@ namespace TalneNex.Spider.Web
                     {
                         strStatus = "重复，此数据已抓取过";
                     }
-                    PublicValue.SaveMessage("\r\n" + Convert.ToDateTime(DateTime.Now).ToString("mm:ss") + " 状态：" + strStatus);
+                    PublicValue.SaveMessage("\r\n" + DateTime.Now.ToString("mm:ss") + " 状态：" + strStatus);
                     rb.Text = PublicValue.GetMessage();
                     mc = mc.NextMatch();
                 }

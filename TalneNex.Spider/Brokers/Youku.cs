@@ -164,11 +164,9 @@ namespace TalneNex.Spider.Brokers
                         }
                         else
                         {
-                            #region
                             AddData(strArticlesBody, strPicURL, strLink);
                             nFlag = 3;
                         }
-                        #endregion                        
                     }
                 }
                 catch (Exception ex)

@@ -164,26 +164,25 @@ namespace TalneNex.Spider.Customer
                         // The capture is greedy up to the last closing div in the tile, so the
                         // picture block can include markup after the picture.
                         Regex rg2 = new Regex(@"<div class=""pic"">(?<content>[\s\S]*)?</div>", RegexOptions.Singleline);
-                        string title1 = rg2.Match(strGetArticlesContent).Result("${content}");
+                        string strPicBlock = rg2.Match(strGetArticlesContent).Result("${content}");
 
                         // The deal URL is the href before the img tag, with quotes removed. It
                         // becomes LinkURL and the duplicate key.
                         Regex rg1 = new Regex(@"href=(?<content>[\s\S]*)?><img", RegexOptions.Singleline);
-                        string title2 = rg1.Match(title1).Result("${content}");
-                        title2 = title2.Replace("\"", "");
-                        strShowUrl = title2;
+                        strShowUrl = rg1.Match(strPicBlock).Result("${content}");
+                        strShowUrl = strShowUrl.Replace("\"", "");
 
                         //图片
                         Regex rg3 = new Regex(@"data-ks-lazyload=(?<content>[\s\S]*)?/></a>", RegexOptions.Singleline);
-                        string strPic1 = rg3.Match(title1).Result("${content}");
-                        strPic1 = strPic1.Replace("\"", "");
+                        string strPicSrc = rg3.Match(strPicBlock).Result("${content}");
+                        strPicSrc = strPicSrc.Replace("\"", "");
                         //下载图片
-                        TalneNex.Utility.WebClient wFileRead1 = new TalneNex.Utility.WebClient();
+                        TalneNex.Utility.WebClient wFileRead = new TalneNex.Utility.WebClient();
                         // The file name is the images\down folder, a minute timestamp, the
                         // GenerateRandomNum(6) value and ".jpg". The download goes under
                         // Application.StartupPath, and the relative path is stored.
                         strPic = "\\images\\down\\" + System.DateTime.Now.ToString("yyyyMMddHHmm") + CommonHelper.GenerateRandomNum(6) + ".jpg";
-                        wFileRead1.DownloadFile(strPic1, Application.StartupPath + strPic);
+                        wFileRead.DownloadFile(strPicSrc, Application.StartupPath + strPic);
 
                     }
                     catch (Exception ex)

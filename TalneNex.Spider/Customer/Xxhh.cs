@@ -73,7 +73,7 @@ namespace TalneNex.Spider.Customer
                 // are picked up.
                 Regex reg = new Regex("<li><a href=\"(.+?)\">", RegexOptions.IgnoreCase | RegexOptions.Compiled);
                 Match m = reg.Match(strGetHtmlContent);
-                string strNewsContent = "";
+                string strStatus = "";
                 while (m.Success)
                 {
                     string strLink = m.Groups[1].ToString().Trim();
@@ -85,40 +85,40 @@ namespace TalneNex.Spider.Customer
                     // being read.
                     PublicValue.SaveMessage(System.DateTime.Now.ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
                     rb.Text = PublicValue.GetMessage();
-                    strNewsContent = "";
+                    strStatus = "";
                     //根据链接获取内容
-                    int iSuccess = GetArticlesContentAccordingLink(strLink.Trim(), strMallID, strCityID, strChannelName);
+                    int iResult = GetArticlesContentAccordingLink(strLink.Trim(), strMallID, strCityID, strChannelName);
                     // Codes 1 to 7 map to the status texts below; any other value leaves the
                     // status empty.
-                    if (iSuccess == 1)
+                    if (iResult == 1)
                     {
-                        strNewsContent = "标题匹配失败";
+                        strStatus = "标题匹配失败";
                     }
-                    if (iSuccess == 2)
+                    if (iResult == 2)
                     {
-                        strNewsContent = "内容匹配失败";
+                        strStatus = "内容匹配失败";
                     }
-                    if (iSuccess == 3)
+                    if (iResult == 3)
                     {
-                        strNewsContent = "抓取成功";
+                        strStatus = "抓取成功";
                     }
-                    if (iSuccess == 4)
+                    if (iResult == 4)
                     {
-                        strNewsContent = "抓取失败";
+                        strStatus = "抓取失败";
                     }
-                    if (iSuccess == 5)
+                    if (iResult == 5)
                     {
-                        strNewsContent = "内容抓取失败";
+                        strStatus = "内容抓取失败";
                     }
-                    if (iSuccess == 6)
+                    if (iResult == 6)
                     {
-                        strNewsContent = "重复，此数据已抓取过";
+                        strStatus = "重复，此数据已抓取过";
                     }
-                    if (iSuccess == 7)
+                    if (iResult == 7)
                     {
-                        strNewsContent = "内容超过140字符";
+                        strStatus = "内容超过140字符";
                     }
-                    PublicValue.SaveMessage("\r\n" + System.DateTime.Now.ToString("mm:ss") + " 状态：" + strNewsContent);
+                    PublicValue.SaveMessage("\r\n" + System.DateTime.Now.ToString("mm:ss") + " 状态：" + strStatus);
                     rb.Text = PublicValue.GetMessage();
 
                     m = m.NextMatch();
@@ -176,8 +176,7 @@ namespace TalneNex.Spider.Customer
                         string strContent = regContent.Match(strGetHtmlContent).Result("${content}");
                         //获取正文截取区域
                         Regex regStart = new Regex(@"<div class=""detail"">(?<content>[\s\S]*)?</div>", RegexOptions.Singleline);
-                        string strStart = regStart.Match(strContent).Result("${content}");
-                        strArticleContent = strStart;
+                        strArticleContent = regStart.Match(strContent).Result("${content}");
                         // Line breaks, tabs, every plain space and &nbsp; are removed before
                         // CleanHtml runs, so no spaces are left between words.
                         strArticleContent = strArticleContent.Replace("\r", "");

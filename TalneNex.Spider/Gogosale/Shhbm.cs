@@ -174,11 +174,10 @@ namespace TalneNex.Spider.Gogosale
                         // jj2 STYLE1 div and a later link paragraph. Both captures are greedy, so
                         // each region ends at the last occurrence of its end marker.
                         Regex rg1 = new Regex(@"<div class=""con"">(?<content>[\s\S]*)?<p><a target=""_blank"" href=", RegexOptions.Singleline);
-                        string strArticlesBodyOld = rg1.Match(strGetArticlesContent).Result("${content}");
+                        string strArticlesBodyOuter = rg1.Match(strGetArticlesContent).Result("${content}");
 
                         Regex rg2 = new Regex(@"<div class=""jj2 STYLE1"">(?<content>[\s\S]*)?<p><a href=", RegexOptions.Singleline);
-                        string strArticlesBodyNew = rg2.Match(strArticlesBodyOld).Result("${content}");
-                        strArticlesBody = strArticlesBodyNew;
+                        strArticlesBody = rg2.Match(strArticlesBodyOuter).Result("${content}");
                         strArticlesBody = strArticlesBody.Replace("\r", "");
                         strArticlesBody = strArticlesBody.Replace("\n", "");
                         strArticlesBody = strArticlesBody.Replace("\t", "");

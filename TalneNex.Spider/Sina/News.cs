@@ -76,37 +76,37 @@ namespace TalneNex.Spider.Sina
                     string strLink = m.Groups[1].ToString().Trim();
                     PublicValue.SaveMessage(System.DateTime.Now.ToString("MM-dd HH:mm:ss") + " 正在抓取链接 -> " + strLink);
                     rb.Text = PublicValue.GetMessage();
-                    string strNewsContent = "";
+                    string strStatus = "";
                     //根据链接获取内容
-                    int iSuccess = GetArticlesContentAccordingLink(strLink.Trim(), strMallID, strCityID, strChannelName);
+                    int iResult = GetArticlesContentAccordingLink(strLink.Trim(), strMallID, strCityID, strChannelName);
                     // Code 1 covers both an empty title and a body too short to store.
-                    if (iSuccess == 1)
+                    if (iResult == 1)
                     {
-                        strNewsContent = "标题匹配失败";
+                        strStatus = "标题匹配失败";
                     }
-                    if (iSuccess == 2)
+                    if (iResult == 2)
                     {
-                        strNewsContent = "内容匹配失败";
+                        strStatus = "内容匹配失败";
                     }
-                    if (iSuccess == 3)
+                    if (iResult == 3)
                     {
-                        strNewsContent = "采集成功";
+                        strStatus = "采集成功";
                     }
-                    if (iSuccess == 4)
+                    if (iResult == 4)
                     {
-                        strNewsContent = "采集失败";
+                        strStatus = "采集失败";
                     }
-                    if (iSuccess == 5)
+                    if (iResult == 5)
                     {
-                        strNewsContent = "内容采集失败";
+                        strStatus = "内容采集失败";
                     }
-                    if (iSuccess == 6)
+                    if (iResult == 6)
                     {
-                        strNewsContent = "重复，此数据已采集过";
+                        strStatus = "重复，此数据已采集过";
                     }
                     // The status line carries only minutes and seconds, while the link line above
                     // carries the full date and time.
-                    PublicValue.SaveMessage("\r\n" + System.DateTime.Now.ToString("mm:ss") + " 状态：" + strNewsContent);
+                    PublicValue.SaveMessage("\r\n" + System.DateTime.Now.ToString("mm:ss") + " 状态：" + strStatus);
                     rb.Text = PublicValue.GetMessage();
 
                     m = m.NextMatch();

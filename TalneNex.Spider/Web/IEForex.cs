@@ -129,7 +129,7 @@ namespace TalneNex.Spider.Web
                 wFileRead.Encoding = System.Text.Encoding.GetEncoding("gb2312");
                 wFileRead.OpenRead(strLink);
                 string strGetArticlesContent = wFileRead.RespHtml;
-                string strArticlesTitle1 = "";//内容
+                string strArticlesContent = "";//内容
                 string strPicURL1 = "";
                 string strPicURL2 = "";
                 string strDate = "";
@@ -145,25 +145,25 @@ namespace TalneNex.Spider.Web
                     // The article body runs from the text cell to the ckepop div, greedily to the
                     // last such div.
                     Regex rg = new Regex(@"<td id=""text"">(?<content>[\s\S]*)?<div id=""ckepop"">", RegexOptions.Singleline);
-                    strArticlesTitle1 = rg.Match(strGetArticlesContent).Result("${content}");
+                    strArticlesContent = rg.Match(strGetArticlesContent).Result("${content}");
                     // Existing '#' characters are removed first, so that after the next
                     // replacement every '#' marks the end of a span-closing paragraph. For
                     // example, "a</span></p>b</span></p>c" splits into "a", "b" and "c".
-                    strArticlesTitle1 = strArticlesTitle1.Replace("#", "");
-                    strArticlesTitle1 = strArticlesTitle1.Replace("易汇资讯", "");
-                    strArticlesTitle1 = strArticlesTitle1.Replace("</span></p>", "#");
+                    strArticlesContent = strArticlesContent.Replace("#", "");
+                    strArticlesContent = strArticlesContent.Replace("易汇资讯", "");
+                    strArticlesContent = strArticlesContent.Replace("</span></p>", "#");
                     // The split must yield at least eight parts, or indexing throws
                     // IndexOutOfRangeException, which the catch below reports as 1. Parts 3 and 5
                     // hold the image markup, and parts 4 and 6 hold the two bodies.
-                    string[] arr = strArticlesTitle1.Split('#');
-                    string title1 = strArticlesTitle1 = arr[0];
-                    string title2 = strArticlesTitle1 = arr[1];
-                    string title3 = strArticlesTitle1 = arr[2];
-                    string picurl1s = strArticlesTitle1 = arr[3];
-                    string strArticlesBody1 = strArticlesTitle1 = arr[4];
-                    string picurl2s = strArticlesTitle1 = arr[5];
-                    string strArticlesBody2 = strArticlesTitle1 = arr[6];
-                    string title4 = strArticlesTitle1 = arr[7];
+                    string[] arr = strArticlesContent.Split('#');
+                    string title1 = arr[0];
+                    string title2 = arr[1];
+                    string title3 = arr[2];
+                    string picurl1s = arr[3];
+                    string strArticlesBody1 = arr[4];
+                    string picurl2s = arr[5];
+                    string strArticlesBody2 = arr[6];
+                    string title4 = arr[7];
 
                     // Each body loses line breaks and tabs before CleanHtml strips its tags.
                     strArticlesBody1 = strArticlesBody1.Replace("\r", "");
@@ -240,7 +240,6 @@ namespace TalneNex.Spider.Web
         /// <param name="strPicURL"></param>
         public int AddData(string strContent, string strPicURL, string strDate,string strLink)
         {
-            int nFlag = 3;
             // The last three characters are dropped, so "abcdef" becomes "abc". Content shorter
             // than three characters throws ArgumentOutOfRangeException, which reaches the caller's
             // inner catch as code 1.
@@ -258,8 +257,7 @@ namespace TalneNex.Spider.Web
             Model.CatchID = 70;
             NewsBLL nb = new NewsBLL();
             nb.InsertNewsBLL(Model);
-            nFlag = 3;
-            return nFlag;
+            return 3;
         }
     }
 }

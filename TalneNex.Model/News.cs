@@ -21,10 +21,10 @@ namespace TalneNex.Model
         /// </summary>
         private DateTime dtPostTime;
         /// <summary>
-        /// Despite the dt prefix this holds a string, so the crawl time is kept in whatever text
-        /// form the caller supplies and is never parsed here.
+        /// A string, so the crawl time is kept in whatever text form the caller supplies and is
+        /// never parsed here.
         /// </summary>
-        private string dtSetTime;
+        private string strSetTime;
         private string strSiteType;
         private int iCatchID;
         /// <summary>
@@ -101,8 +101,8 @@ namespace TalneNex.Model
         /// </summary>
         public string SetTime
         {
-            get { return dtSetTime; }
-            set { dtSetTime = value; }
+            get { return strSetTime; }
+            set { strSetTime = value; }
         }
 
         /// <summary>

@@ -21,27 +21,20 @@ namespace TalneNex.Model
         /// the three can disagree if only some are updated.
         /// </summary>
         private static string strUserNamePassword;
-        /// <summary>
-        /// Despite the str prefix this and the counters are long; the prefix does not indicate the
-        /// type.
-        /// </summary>
-        private static long strID;
+        private static long lID;
         private static string strScreenName;
         private static string strName;
         private static string strURL;
         private static string strProfileImageUrl;
         private static string strDomain;
         private static string strGender;
-        private static long strFollowersCount;
-        private static long strFriendsCount;
-        private static long strStatusesCount;
-        private static long strFavouritesCount;
+        private static long lFollowersCount;
+        private static long lFriendsCount;
+        private static long lStatusesCount;
+        private static long lFavouritesCount;
         private static string strCreatedAt;
-        /// <summary>
-        /// A bool despite the str prefix, default false until set.
-        /// </summary>
-        private static bool strFollowing;
-        private static bool strVerified;
+        private static bool bFollowing;
+        private static bool bVerified;
         /// <summary>
         /// Province and City are numeric codes and default to 0 until set.
         /// </summary>
@@ -88,8 +81,8 @@ namespace TalneNex.Model
         public static long ID
         {
             // Reads 0 until a profile is loaded, which callers cannot tell from a real id of 0.
-            get { return strID; }
-            set { strID = value; }
+            get { return lID; }
+            set { lID = value; }
         }
 
         /// <summary>
@@ -153,8 +146,8 @@ namespace TalneNex.Model
         {
             // Counts are stored as given and not kept in step with activity; they change only when
             // a caller sets them again.
-            get { return strFollowersCount; }
-            set { strFollowersCount = value; }
+            get { return lFollowersCount; }
+            set { lFollowersCount = value; }
         }
 
         /// <summary>
@@ -162,8 +155,8 @@ namespace TalneNex.Model
         /// </summary>
         public static long FriendsCount
         {
-            get { return strFriendsCount; }
-            set { strFriendsCount = value; }
+            get { return lFriendsCount; }
+            set { lFriendsCount = value; }
         }
 
         /// <summary>
@@ -171,8 +164,8 @@ namespace TalneNex.Model
         /// </summary>
         public static long StatusesCount
         {
-            get { return strStatusesCount; }
-            set { strStatusesCount = value; }
+            get { return lStatusesCount; }
+            set { lStatusesCount = value; }
         }
 
         /// <summary>
@@ -180,8 +173,8 @@ namespace TalneNex.Model
         /// </summary>
         public static long FavouritesCount
         {
-            get { return strFavouritesCount; }
-            set { strFavouritesCount = value; }
+            get { return lFavouritesCount; }
+            set { lFavouritesCount = value; }
         }
 
         /// <summary>
@@ -199,8 +192,8 @@ namespace TalneNex.Model
         /// </summary>
         public static bool Following
         {
-            get { return strFollowing; }
-            set { strFollowing = value; }
+            get { return bFollowing; }
+            set { bFollowing = value; }
         }
 
         /// <summary>
@@ -208,8 +201,8 @@ namespace TalneNex.Model
         /// </summary>
         public static bool Verified
         {
-            get { return strVerified; }
-            set { strVerified = value; }
+            get { return bVerified; }
+            set { bVerified = value; }
         }
 
         /// <summary>

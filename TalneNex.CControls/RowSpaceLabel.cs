@@ -87,8 +87,8 @@ namespace TalneNex.CControls
         {
             Graphics graphics = e.Graphics;
             string allstr = this.Text;
-            System.Drawing.Font strFont = this.Font;
-            using System.Drawing.SolidBrush strSolidBrush = new System.Drawing.SolidBrush(this.ForeColor); //文字颜色
+            System.Drawing.Font font = this.Font;
+            using System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(this.ForeColor); //文字颜色
             SizeF sizeOfStr = graphics.MeasureString(this.Text, this.Font);
             // Row count comes from total text width over control width, rounded to nearest with
             // halves up, e.g. 250/100 = 2.5 gives 3, 260/100 gives 3.
@@ -140,9 +140,7 @@ namespace TalneNex.CControls
                 if (i == allstr.Length)
                 {
 
-                    string tempCurrentDisplayStr = allstr;
-
-                    e.Graphics.DrawString(tempCurrentDisplayStr, strFont, strSolidBrush, pointXStart, Convert.ToInt16(sizeOfStr.Height * row) + row * LineDistance, format);
+                    e.Graphics.DrawString(allstr, font, brush, pointXStart, Convert.ToInt16(sizeOfStr.Height * row) + row * LineDistance, format);
 
                     return;
 
@@ -153,7 +151,7 @@ namespace TalneNex.CControls
 
                     string tempCurrentDisplayStr = allstr.Substring(0, curr);
                     allstr = allstr.Substring(curr);
-                    e.Graphics.DrawString(tempCurrentDisplayStr, strFont, strSolidBrush, pointXStart, Convert.ToInt16(sizeOfStr.Height * row) + row * LineDistance, format);
+                    e.Graphics.DrawString(tempCurrentDisplayStr, font, brush, pointXStart, Convert.ToInt16(sizeOfStr.Height * row) + row * LineDistance, format);
 
                 }
 

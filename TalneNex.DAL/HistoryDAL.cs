@@ -516,9 +516,9 @@ namespace TalneNex.DAL
 
                     // Each line is tab-separated number, date and count, ending in CRLF, for
                     // example "1\t2013-05-27\t12\r\n".
-                    string strJson = i + "\t" + strTime + "\t" + strNum + "\r\n";
+                    string strLine = i + "\t" + strTime + "\t" + strNum + "\r\n";
 
-                    strHistory += strJson;
+                    strHistory += strLine;
 
                     i++;
                 }

@@ -325,9 +325,9 @@ namespace TalneNex.DAL
                         dr["ViewTime"] = st;
                     }
 
-                    string iStatus = dr["is_post"].ToString();
+                    string strStatus = dr["is_post"].ToString();
                     // Compared as text. Only "1" is unposted; 2, 0 and NULL all show as 已发布.
-                    if (iStatus == "1")
+                    if (strStatus == "1")
                     {
                         dr["ViewStatus"] = "未发布";
                     }
@@ -497,9 +497,9 @@ namespace TalneNex.DAL
                     // Series1 is the total for the day. It can exceed posted plus unposted when
                     // rows carry another is_post value, such as 0. For example, a total of 5 with
                     // 3 posted and 1 unposted leaves one row in neither.
-                    chart.Series["Series1"].Points.AddXY(strGDate, new object[] { strCount });
-                    chart.Series["Series2"].Points.AddXY(strGDate, new object[] { iYes });
-                    chart.Series["Series3"].Points.AddXY(strGDate, new object[] { iNo });
+                    chart.Series["Series1"].Points.AddXY(strGDate, strCount);
+                    chart.Series["Series2"].Points.AddXY(strGDate, iYes);
+                    chart.Series["Series3"].Points.AddXY(strGDate, iNo);
                 }
                 dr.Dispose();
                 conn.Close();
